@@ -96,10 +96,8 @@ public class Gruv : MonoBehaviour {
     void Start() {
         transform.rotation = Quaternion.Euler(startRotation);
         state = States.sleeping;
-        // TotalLevel is written once, so later changes to the lands array length do not update it.
-        if (!PlayerPrefs.HasKey("TotalLevel")) {
-            PlayerPrefs.SetInt("TotalLevel", lands.Length);
-        }
+        // TotalLevel follows the lands array length at each start.
+        PlayerPrefs.SetInt("TotalLevel", lands.Length);
         // A saved level index past the end, for example after lands shrinks, wraps back to 0 so
         // the lands lookup below stays in range.
         if (!PlayerPrefs.HasKey("CurrentLevel") || PlayerPrefs.GetInt("CurrentLevel") >= PlayerPrefs.GetInt("TotalLevel")) {
@@ -210,9 +208,8 @@ public class Gruv : MonoBehaviour {
                 newPos.z = Mathf.Lerp(fromPos.z, toPos.z, z);
                 
                 transform.position = newPos;
-                // Completion is tested against 1 rather than duration, so with duration 0.5 the
-                // curves are sampled up to t = 2 before the blend ends.
-                if (blendTime >= 1f) {
+                // The blend ends once its duration has passed.
+                if (blendTime >= duration) {
                     transform.position = toPos;
                     // An upward blend chains into the downward one; only the end of the downward
                     // blend releases the Edge ignore.
