@@ -19,14 +19,12 @@ public class AxisHandler {
     }
 
     public void UpdatePositive(KeyCode positive) {
-        float axi = 0f;
-        axi = CFInput.GetKey(positive) ? 1f : 0f;
+        float axi = CFInput.GetKey(positive) ? 1f : 0f;
         output = Mathf.Clamp(output + axi, -1f, 1f);
     }
 
     public void UpdateNegative(KeyCode negative) {
-        float axi = 0f;
-        axi = CFInput.GetKey(negative) ? -1f : 0f;
+        float axi = CFInput.GetKey(negative) ? -1f : 0f;
         output = Mathf.Clamp(output + axi, -1f, 1f);
     }
 
@@ -34,8 +32,7 @@ public class AxisHandler {
     /// Pressing both keys cancels out to 0.
     /// </summary>
     public void Update(KeyCode positive, KeyCode negative) {
-        float axi = 0f;
-        axi = CFInput.GetKey(positive) ? 1f : 0f;
+        float axi = CFInput.GetKey(positive) ? 1f : 0f;
         axi += CFInput.GetKey(negative) ? -1f : 0f;
         output = Mathf.Clamp(output + axi, -1f, 1f);
     }

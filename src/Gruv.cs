@@ -227,11 +227,9 @@ public class Gruv : MonoBehaviour {
                 move = CameraScript.instance.direction.TransformDirection(move);
 
                 if (move.magnitude > 0.2f) {
-                    float newTargetSpeed = 0f;
-
                     // Dividing by sqrt 2 (about 1.414) maps a full diagonal input of magnitude
                     // 1.414 at speed 1 to 1; larger speeds clamp to 1.
-                    newTargetSpeed = move.magnitude / Vector2.one.magnitude;
+                    float newTargetSpeed = move.magnitude / Vector2.one.magnitude;
                     newTargetSpeed = Mathf.Clamp01(newTargetSpeed);
                     walking = true;
                     currentSpeed = Mathf.Lerp(currentSpeed, newTargetSpeed, Time.deltaTime * movementSpeedBlend);
