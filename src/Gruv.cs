@@ -161,11 +161,11 @@ public class Gruv : MonoBehaviour {
                     if (rotDuration > timeWalkingForward) {
                         // The world rotation and position are captured before unparenting so the
                         // character keeps the pose the turning box gave it.
-                        Quaternion aux = transform.rotation;
-                        Vector3 aux2 = transform.position;
+                        Quaternion worldRotation = transform.rotation;
+                        Vector3 worldPosition = transform.position;
                         transform.parent = null;
-                        transform.rotation = aux;
-                        transform.position = aux2;
+                        transform.rotation = worldRotation;
+                        transform.position = worldPosition;
                         rotDuration = 0f;
                         rotIsWalkingFoward = false;
                         isNewRotating = false;
